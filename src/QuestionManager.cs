@@ -1502,7 +1502,7 @@ namespace FlashAnzanKyogi
                 {
                     // The header is written for every question in input format, but only before
                     // the first question otherwise.
-                    if (settings.AnswerFormat == QuestionSetting.AnswerFormats.入力式 || Instance.Count == 1)
+                    if (settings.AnswerFormat == QuestionSetting.AnswerFormats.OneAtATime || Instance.Count == 1)
                     {
                         log_strings.Add("出題日時：" + datetime);
                         // DigitLabel must contain a space. The text after the first space is

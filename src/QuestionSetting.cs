@@ -10,7 +10,8 @@ namespace FlashAnzanKyogi
             /// </summary>
             _1 = 1,
             _2 = 2,
-            _3 = 3
+            _3 = 3,
+            _4 = 4
         }
 
         //フォーマット
