@@ -163,12 +163,12 @@ namespace FlashAnzanKyogi.Views
         /// <returns></returns>
         public static T GetVisualChild<T>(Visual parent) where T : Visual
         {
-            // Depth-first search that returns the first descendant of type T. Each child is tested
-            // before its own subtree is searched.
+            // Depth-first search over all children that returns the first descendant of type T.
+            // Each child is tested before its own subtree is searched.
             T child = null;
 
             int numVisuals = VisualTreeHelper.GetChildrenCount(parent);
-            for (int i = 0; i < 15; i++)
+            for (int i = 0; i < numVisuals; i++)
             {
                 Visual v = (Visual)VisualTreeHelper.GetChild(parent, i);
                 child = v as T;
