@@ -463,6 +463,7 @@ namespace FlashAnzanKyogi
                 setting = new QuestionSetting();
                 setting.level = Lvl;
                 setting.DigitType = Digit;
+                setting.DigitLabel = Lvl + " " + (int)Digit;
                 setting.Number = Num;
                 setting.Time = Tm;
                 // Since Cnt is always 15 from StartFunc, the FlashWindow.Instance fallback and the

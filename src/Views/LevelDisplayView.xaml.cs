@@ -38,6 +38,7 @@ namespace FlashAnzanKyogi.Views {
             }else
             {//通常の場合は問題を作成する
                 QuestionManager.Instance.MakeCurrentQuestion();
+                QuestionManager.Instance.WriteHistory();
             }
 
             this.label_count.Text = QuestionManager.Instance.Count.ToString();
