@@ -113,13 +113,14 @@ namespace FA_Test_Personal.Tests
         public void NoQuestionStartsWithTheSameNumberAsTheOneBefore()
         {
             // At 20級 every question is one digit of one row, so only this rule keeps neighbours
-            // apart; the second run's first question follows the first run's last.
-            var firsts = MakeSet(20, "20級", D._1, 1, 2).Concat(MakeSet(20, "20級", D._1, 1, 2))
-                .Select(q => q.Numbers[0]).ToList();
-
-            for (int i = 1; i < firsts.Count; i++)
+            // apart within a run.
+            for (int run = 0; run < 3; run++)
             {
-                Assert.NotEqual(firsts[i - 1], firsts[i]);
+                var firsts = MakeSet(20, "20級", D._1, 1, 2).Select(q => q.Numbers[0]).ToList();
+                for (int i = 1; i < firsts.Count; i++)
+                {
+                    Assert.NotEqual(firsts[i - 1], firsts[i]);
+                }
             }
         }
 

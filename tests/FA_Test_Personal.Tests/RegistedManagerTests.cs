@@ -20,11 +20,12 @@ namespace FA_Test_Personal.Tests
             return manager;
         }
 
-        // A new manager that has read the saved file, as the next screen does.
-        private static RegistedManager ReadBack()
+        // A new manager that has read the saved file, as the next screen does, with a pupil selected.
+        private static RegistedManager ReadBack(int selectInfoNo = -1)
         {
             var manager = new RegistedManager();
             manager.ReadRegistedInfos();
+            manager.SetSelectInfoNo(selectInfoNo);
             return manager;
         }
 
@@ -69,8 +70,7 @@ namespace FA_Test_Personal.Tests
                 Assert.True(manager.SetRegistedInfo("山田", "次郎", manager.GetYear(), manager.GetMonth(), manager.GetDay(), "9級", manager.GetLastDay()));
                 manager.WriteRegistedInfos();
 
-                manager = ReadBack();
-                manager.SetSelectInfoNo(taro);
+                manager = ReadBack(taro);
                 Assert.Equal(2, manager.RegistedInfos.Count);
                 Assert.Equal("山田 次郎", manager.GetName());
                 Assert.Equal("2012年4月15日生", manager.GetBirthday());
@@ -84,20 +84,18 @@ namespace FA_Test_Personal.Tests
             using (new TempDocuments())
             {
                 Register(new[] { "山田", "太郎", "2012", "4", "15", "10級" });
-                var manager = ReadBack();
-                manager.SetSelectInfoNo(manager.RegistedInfos[0].userID);
+                int taro = ReadBack().RegistedInfos[0].userID;
+                var manager = ReadBack(taro);
                 // EndView clears isSelect before it records the exam.
                 manager.isSelect = false;
 
                 manager.WriteExamInfos("9級", 9);
-                manager = ReadBack();
-                manager.SetSelectInfoNo(manager.RegistedInfos[0].userID);
+                manager = ReadBack(taro);
                 Assert.Equal("10級", manager.GetLevel());
                 Assert.Equal(DateTime.Today.ToString("yyyy/MM/dd"), manager.GetLastDay());
 
                 manager.WriteExamInfos("9級", 10);
-                manager = ReadBack();
-                manager.SetSelectInfoNo(manager.RegistedInfos[0].userID);
+                manager = ReadBack(taro);
                 Assert.Equal("9級", manager.GetLevel());
             }
         }
