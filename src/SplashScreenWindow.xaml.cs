@@ -11,7 +11,7 @@ namespace FlashAnzanKyogi
     /// <summary>
     /// SplashScreenWindow.xaml の相互作用ロジック
     /// </summary>
-    public partial class SplashScreenWindow : BaseWindow
+    public partial class SplashScreenWindow : Window
     {
         public SplashScreenWindow()
         {
@@ -162,6 +162,18 @@ namespace FlashAnzanKyogi
                 return;
             }
             WriteLog($"OnContentRendered():End");
+        }
+
+        private void WriteLog(string log)
+        {
+            if (FA_Test_Personal.Properties.Settings.Default.OutputLog)
+            {
+                List<string> writeText = new List<string>();
+                writeText.Insert(0, log);
+                writeText.Add("");
+
+                QuestionManager.Instance.WriteLog(writeText);
+            }
         }
 
         private void PreJIT()
