@@ -193,13 +193,14 @@ namespace FlashAnzanKyogi.Views
         {
             TimeSpan diffSpan = DateTime.Now - startDt;
 
-            (sender as Button).IsEnabled = false;
-
-            // Clicks within two seconds of construction are dropped here.
+            // Clicks within two seconds of construction are dropped here, leaving the button
+            // enabled for a later click.
             if (diffSpan.TotalSeconds <= 2)
             {
                 return;
             }
+
+            (sender as Button).IsEnabled = false;
 
             // Stops a second click or Enter press from opening another SelectWindow while the
             // first is still pending.
