@@ -110,9 +110,9 @@ namespace FlashAnzanKyogi.Views
                 (sender as Button).IsEnabled = true;
                 return;
             }
-            // Blank fields were already rejected, so int.Parse below never sees an empty string.
-            // The year is checked for length 4, then digits, then the range 1900 to 2050. For
-            // example, "0199" passes the length and parse checks but fails the range.
+            // Blank fields were already rejected. The year is checked for length 4, then digits,
+            // then the range 1900 to 2050. For example, "0199" passes the length and parse checks
+            // but fails the range. A month or day that is not a number fails its range check.
             int value = 0;
             if (!int.TryParse(text_year.Text, out value))
             {
@@ -130,7 +130,7 @@ namespace FlashAnzanKyogi.Views
             }
 
             // 月が不適切値
-            if (int.Parse(text_month.Text) > 12 || int.Parse(text_month.Text) < 1)
+            if (!int.TryParse(text_month.Text, out value) || value > 12 || value < 1)
             {
                 MessageBox.Show("有効な月を入力してください", "エラー");
                 (sender as Button).IsEnabled = true;
@@ -138,7 +138,7 @@ namespace FlashAnzanKyogi.Views
             }
 
             // 日が不適切値
-            if (int.Parse(text_day.Text) > 31 || int.Parse(text_day.Text) < 1)
+            if (!int.TryParse(text_day.Text, out value) || value > 31 || value < 1)
             {
                 MessageBox.Show("有効な日を入力してください", "エラー");
                 (sender as Button).IsEnabled = true;
@@ -229,9 +229,9 @@ namespace FlashAnzanKyogi.Views
         /// <param name="e"></param>
         private void Text_year_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Shared by the year, month and day boxes. Typed text containing no digit is rejected,
+            // Shared by the year, month and day boxes. Typed text with any non-digit is rejected,
             // and IME input is disabled for these boxes in the XAML.
-            Regex regex = new Regex("[0-9]");
+            Regex regex = new Regex("^[0-9]+$");
             e.Handled = !regex.IsMatch(e.Text);
         }
     }
