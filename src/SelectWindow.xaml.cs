@@ -200,7 +200,7 @@ namespace FlashAnzanKyogi
 
         private void Find_name2_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = !new Regex("[0-9]").IsMatch(e.Text);
+            e.Handled = !new Regex("^[0-9]+$").IsMatch(e.Text);
         }
     }
 

@@ -295,9 +295,9 @@ namespace FlashAnzanKyogi.Views
         /// <param name="e"></param>
         private void Find_name2_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            // Input is rejected unless it contains a digit. Setting Handled to true stops the text
+            // Input is rejected unless it is all digits. Setting Handled to true stops the text
             // from reaching the box.
-            e.Handled = new System.Text.RegularExpressions.Regex("[0-9]").IsMatch(e.Text) == false;
+            e.Handled = new System.Text.RegularExpressions.Regex("^[0-9]+$").IsMatch(e.Text) == false;
 
 
         }
