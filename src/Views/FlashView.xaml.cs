@@ -360,10 +360,11 @@ namespace FlashAnzanKyogi.Views
                 text = string.Format("{0:#,0}", numidx);
 
             }
-            // Copies are taken because the lambda runs later on the UI thread, while frame and
-            // required_lap keep changing.
+            // Copies are taken because the lambda runs later on the UI thread, while frame,
+            // required_lap and last_expected_elapsed_time keep changing.
             int B_frame = frame;
             long A_required_lap = required_lap;
+            double C_last_expected_elapsed_time = last_expected_elapsed_time;
 
             this.Dispatcher.BeginInvoke(new Action( () => {
 
@@ -430,7 +431,7 @@ namespace FlashAnzanKyogi.Views
                 /// ログ記録の更新
                 /// 表示フレーム、表示数字、経過時間（実際、理論値）、ラップタイム（実際、理論値）
                 string log = string.Format("[{0:00}]: {1,5} ({2,4}ms / {3,4}ms) ({4,3}ms / {5,3}ms)", B_frame + 1, text,
-                    current_elapsed_time, last_expected_elapsed_time, lap, A_required_lap);
+                    current_elapsed_time, C_last_expected_elapsed_time, lap, A_required_lap);
 
                 /// ダミーでないならファイル保存用に保存する
                 if (!isDummy) logs.Add(log);
