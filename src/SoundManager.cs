@@ -73,8 +73,8 @@ namespace FlashAnzanKyogi
             //デバイス開放
             if (use_xaudio2 && xaudio2 != null)
             {
-                xaudio2.Dispose();
                 masteringVoice.Dispose();
+                xaudio2.Dispose();
             }
         }
 
