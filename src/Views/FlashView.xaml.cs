@@ -160,7 +160,7 @@ namespace FlashAnzanKyogi.Views
             
             //画面を表示してから1秒待ってから問題出題の開始とする
             //画面表示から1秒後のスタートタイマーを作成
-            int TIMERINTERVAL = 1000;
+            int TIMERINTERVAL = START_DELAY_TIME;
             var timer = new System.Windows.Threading.DispatcherTimer(System.Windows.Threading.DispatcherPriority.Send);
             timer.Interval = new TimeSpan(0, 0, 0, 0, TIMERINTERVAL);
             timer.Tick += (_sender, _e) =>
@@ -172,10 +172,9 @@ namespace FlashAnzanKyogi.Views
             timer.Start();
 
             FontFamily fontfamily = null;
-            // This value is used as a size, not a time. It becomes the font size, the image side
-            // (capped at 460) and a line height of value + 50. For example, 400 gives a line
-            // height of 450.
-            int waittime = FlashWindow.Instance.GetflashFontSize_test_personal();
+            // The flash font size also sets the image side (capped at 460) and a line height of
+            // size + 50. For example, 400 gives a line height of 450.
+            int flashFontSize = FlashWindow.Instance.GetflashFontSize_test_personal();
             if (QuestionManager.Instance.Settings.Font == QuestionSetting.Fonts.Soroban)
             {
                 fontfamily = new FontFamily(new Uri("pack://application:,,,/"), "./fonts/#zenshurenFlash");
@@ -189,15 +188,15 @@ namespace FlashAnzanKyogi.Views
             textBlock_number.FontFamily = fontfamily;
             if (QuestionManager.Instance.Settings.DigitType <= QuestionSetting.DigitTypes._4)
             {
-                image_tama.Height = waittime;
-                image_tama.Width = waittime;
-                if (waittime > 460)
+                image_tama.Height = flashFontSize;
+                image_tama.Width = flashFontSize;
+                if (flashFontSize > 460)
                 {
                     image_tama.Height = 460;
                     image_tama.Width = 460;
                 }
-                textBlock_number.FontSize = waittime;
-                textBlock_number.LineHeight = 500 - (450 - waittime);
+                textBlock_number.FontSize = flashFontSize;
+                textBlock_number.LineHeight = 500 - (450 - flashFontSize);
             }
             else
             {
@@ -214,13 +213,13 @@ namespace FlashAnzanKyogi.Views
                 textBlock_number.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                 // Any negative number switches to right alignment. The loop does not break, so
                 // later negatives set the same values again.
-                foreach (int strTxt in QuestionManager.Instance.CurrentQuestion.Numbers)
+                foreach (int num in QuestionManager.Instance.CurrentQuestion.Numbers)
                 {
-                    if (strTxt < 0)
+                    if (num < 0)
                     {
                         textBlock_number.TextAlignment = TextAlignment.Right;
                         // Integer division, so a size of 500 gives 630 + 10 = 640.
-                        textBlock_number.Width = 630 + (waittime - 450) / 5;
+                        textBlock_number.Width = 630 + (flashFontSize - 450) / 5;
                         textBlock_number.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                     }
 
@@ -272,7 +271,7 @@ namespace FlashAnzanKyogi.Views
             /// 表示の間隔を計算する
             /// Time 問題時間
             /// base_interval フレームタイム
-            double timeInMilliseconds = (double)(double)QuestionManager.Instance.Settings.Time * 1000.0;
+            double timeInMilliseconds = (double)QuestionManager.Instance.Settings.Time * 1000.0;
             // For example, a 3 s question with 9 frames gives about 333.3 ms per frame.
             base_interval = timeInMilliseconds / totalFrame;
 
@@ -333,10 +332,10 @@ namespace FlashAnzanKyogi.Views
 
                 teh = TimerProc;
 
-                uint dh = isDummy ? (uint)1 : (uint)0;
+                uint userCtx = isDummy ? 1u : 0u;
                 // The value 1 in TIME_PERIODIC is passed as the 1 ms resolution, and TIME_ONESHOT
                 // (0) as the event type, so each call schedules a single callback.
-                TimerID = timeSetEvent(delay, TIME_PERIODIC, teh, dh, TIME_ONESHOT);
+                TimerID = timeSetEvent(delay, TIME_PERIODIC, teh, userCtx, TIME_ONESHOT);
             }
 
 
@@ -354,17 +353,17 @@ namespace FlashAnzanKyogi.Views
 
                 // Even frames 0 to 2n-2 give indexes 0 to n-1, and the number is shown with group
                 // separators, e.g. 12345 becomes "12,345".
-                int numidx = QuestionManager.Instance.CurrentQuestion.Numbers[idx];
+                int number = QuestionManager.Instance.CurrentQuestion.Numbers[idx];
 
                 /// 取得した数字をカンマ区切りで表示する
-                text = string.Format("{0:#,0}", numidx);
+                text = string.Format("{0:#,0}", number);
 
             }
             // Copies are taken because the lambda runs later on the UI thread, while frame,
             // required_lap and last_expected_elapsed_time keep changing.
-            int B_frame = frame;
-            long A_required_lap = required_lap;
-            double C_last_expected_elapsed_time = last_expected_elapsed_time;
+            int frame_copy = frame;
+            long required_lap_copy = required_lap;
+            double last_expected_elapsed_time_copy = last_expected_elapsed_time;
 
             this.Dispatcher.BeginInvoke(new Action( () => {
 
@@ -395,7 +394,7 @@ namespace FlashAnzanKyogi.Views
                         image_tama.Visibility = Visibility.Visible;
                         // This needs text to be a single digit from 0 to 9 so it parses and
                         // indexes paths.
-                        image_tama.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@basePath + paths[Int32.Parse(text)], UriKind.Absolute));
+                        image_tama.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(basePath + paths[Int32.Parse(text)], UriKind.Absolute));
                     }
                     else
                     {
@@ -426,18 +425,18 @@ namespace FlashAnzanKyogi.Views
                 last_elapsed_time = current_elapsed_time;
 
                 /// 最後なら、ストップウォッチを止める
-                if (B_frame == totalFrame) stopWatch.Stop();
+                if (frame_copy == totalFrame) stopWatch.Stop();
 
                 /// ログ記録の更新
                 /// 表示フレーム、表示数字、経過時間（実際、理論値）、ラップタイム（実際、理論値）
-                string log = string.Format("[{0:00}]: {1,5} ({2,4}ms / {3,4}ms) ({4,3}ms / {5,3}ms)", B_frame + 1, text,
-                    current_elapsed_time, C_last_expected_elapsed_time, lap, A_required_lap);
+                string log = string.Format("[{0:00}]: {1,5} ({2,4}ms / {3,4}ms) ({4,3}ms / {5,3}ms)", frame_copy + 1, text,
+                    current_elapsed_time, last_expected_elapsed_time_copy, lap, required_lap_copy);
 
                 /// ダミーでないならファイル保存用に保存する
                 if (!isDummy) logs.Add(log);
 
                 /// 最後のフレームなら合計時間を書き込み、ファイル書き込みを行い、ページを移動する
-                if (B_frame == totalFrame)
+                if (frame_copy == totalFrame)
                 {
                     string footer = string.Format("合計時間：{0}ms", stopWatch.ElapsedMilliseconds);
 
@@ -455,7 +454,7 @@ namespace FlashAnzanKyogi.Views
                     Task.Run(async () =>
                     {
                         // 一定時間待つ
-                        await Task.Delay(1000);
+                        await Task.Delay(END_DELAY_TIME);
 
                         /// ダミーなら飛ぶ
                         if (isDummy) return;
