@@ -706,45 +706,42 @@ namespace FlashAnzanKyogi
 
         private bool hantei(int kuti, int gyo, int suuzi)
         {
-            bool boolean = false;
-            int num = 0;
-
-            num = kasan_bunrui[totyu_kotae_bunkai[gyo], suuzi];
+            bool allowed = false;
+            int num = kasan_bunrui[totyu_kotae_bunkai[gyo], suuzi];
             
             if (kasan_bunrui_must[num])
             {
-                boolean = true;
+                allowed = true;
             }
             else if (kasan_bunrui_Whichever[num])
             {
-                boolean = true;
+                allowed = true;
             }
             else
             {
-                boolean = false;
+                allowed = false;
             }
-            return boolean;
+            return allowed;
         }
 
         private bool mainasuhantei(int kuti, int gyo, int suuzi)
         {
-            int num = 0;
-            num = genzan_bunrui[totyu_kotae_bunkai[gyo], suuzi];
+            int num = genzan_bunrui[totyu_kotae_bunkai[gyo], suuzi];
 
-            bool boolean = false;
+            bool allowed = false;
             if (genzan_bunrui_must[num])
             {
-                boolean = true;
+                allowed = true;
             }
             else if (genzan_bunrui_Whichever[num])
             {
-                boolean = true;
+                allowed = true;
             }
             else
             {
-                boolean = false;
+                allowed = false;
             }
-            return boolean;
+            return allowed;
         }
 
         /// <summary>
@@ -1049,28 +1046,28 @@ namespace FlashAnzanKyogi
                 int error = 0;
                 int num = 0;
                 System.Random rnd = new System.Random();
-                for (int saikoronmannka = 1; saikoronmannka <= kutisu; saikoronmannka++)
+                for (int kuti = 1; kuti <= kutisu; kuti++)
                 {
-                    genzan[saikoronmannka] = false;
+                    genzan[kuti] = false;
 
-                    bool num2 = true;
+                    bool kuti_ok = true;
                     do
                     {
-                        num2 = true;
+                        kuti_ok = true;
                         // When Calculation_Type is false, every row after the first is randomly
                         // added or subtracted. Otherwise every row is added.
                         if (!Calculation_Type)
                         {
-                            if (saikoronmannka != 1)
+                            if (kuti != 1)
                             {
                                 num = rnd.Next(0, 2);
                                 if (num == 0)
                                 {
-                                    genzan[saikoronmannka] = true;
+                                    genzan[kuti] = true;
                                 }
                                 else
                                 {
-                                    genzan[saikoronmannka] = false;
+                                    genzan[kuti] = false;
                                 }
                             }
                         }
@@ -1078,7 +1075,7 @@ namespace FlashAnzanKyogi
                         for (int shousuu = 1; shousuu <= 20; shousuu ++)
                         {
                             totyu_kotae_bunkai[shousuu] = 0;
-                            sakusei_suuzi[saikoronmannka, shousuu] = 0;
+                            sakusei_suuzi[kuti, shousuu] = 0;
                         }
 
                         string totyu_kotae_string = totyu_kotae.ToString();
@@ -1089,20 +1086,20 @@ namespace FlashAnzanKyogi
 
                         // Fills places from the top down so that kuriagari_check can see the
                         // higher places already chosen.
-                        for (int shousuu = ketasu[saikoronmannka]; shousuu >= 1; shousuu--)
+                        for (int shousuu = ketasu[kuti]; shousuu >= 1; shousuu--)
                         {
-                            int num3 = 0;
-                            bool num4 = true;
+                            int draw_count = 0;
+                            bool suuzi_ok = true;
                             do
                             {
-                                num4 = true;
-                                num3 = num3 + 1;
+                                suuzi_ok = true;
+                                draw_count = draw_count + 1;
                                 // After 50 failed draws for one place the row starts over. After
                                 // 30 such failures the whole problem attempt is abandoned.
-                                if (num3 > 50)
+                                if (draw_count > 50)
                                 {
-                                    num4 = false;
-                                    num2 = false;
+                                    suuzi_ok = false;
+                                    kuti_ok = false;
                                     error = error + 1;
                                     break;
                                 }
@@ -1119,15 +1116,15 @@ namespace FlashAnzanKyogi
                                     }
                                     if (suuzi_all_used)
                                     {
-                                        for (int num5 = 0; num5 < 10; num5 ++)
+                                        for (int suu = 0; suu < 10; suu ++)
                                         {
-                                            suuzi[num5] = true;
+                                            suuzi[suu] = true;
                                         }
                                     }
                                     // The top place never gets 0, so the row keeps its digit
                                     // count. Levels 5 to 7 exclude 0 at every place, because their
                                     // ones digits are zeroed later.
-                                    if (shousuu == ketasu[saikoronmannka] || Level == 7 || Level == 6 || Level == 5)
+                                    if (shousuu == ketasu[kuti] || Level == 7 || Level == 6 || Level == 5)
                                     {
                                         num = rnd.Next(1, 10);
                                     }
@@ -1136,69 +1133,69 @@ namespace FlashAnzanKyogi
                                         num = rnd.Next(0, 10);
                                     }
                                 } while (!suuzi[num]);
-                                if (!genzan[saikoronmannka])
+                                if (!genzan[kuti])
                                 {
-                                    num4 = hantei(saikoronmannka, shousuu, num);
+                                    suuzi_ok = hantei(kuti, shousuu, num);
                                 }
-                                else if (genzan[saikoronmannka])
+                                else if (genzan[kuti])
                                 {
-                                    num4 = mainasuhantei(saikoronmannka, shousuu, num);
+                                    suuzi_ok = mainasuhantei(kuti, shousuu, num);
                                 }
-                                if (num4)
+                                if (suuzi_ok)
                                 {
                                     // With kuriagari 0, a digit that would cause a carry is
                                     // refused at once rather than rejected after the whole problem
                                     // is built.
                                     if (kuriagari == 0)
                                     {
-                                        if (kuriagari_check(saikoronmannka, shousuu, num))
+                                        if (kuriagari_check(kuti, shousuu, num))
                                         {
-                                            num4 = false;
+                                            suuzi_ok = false;
                                         }
                                     }
                                 }
                                 // Refuses a digit equal to the same place in the previous row,
                                 // equal to the next higher place in this row, or, for the ones
                                 // place, equal to this row's top digit.
-                                if (saikoronmannka > 1 && sakusei_suuzi[saikoronmannka - 1, shousuu] == num)
+                                if (kuti > 1 && sakusei_suuzi[kuti - 1, shousuu] == num)
                                 {
-                                    num4 = false;
+                                    suuzi_ok = false;
                                 }
-                                if (shousuu != ketasu[saikoronmannka] && sakusei_suuzi[saikoronmannka, shousuu + 1] == num)
+                                if (shousuu != ketasu[kuti] && sakusei_suuzi[kuti, shousuu + 1] == num)
                                 {
-                                    num4 = false;
+                                    suuzi_ok = false;
                                 }
-                                if (shousuu == 1 && sakusei_suuzi[saikoronmannka, ketasu[saikoronmannka]] == num)
+                                if (shousuu == 1 && sakusei_suuzi[kuti, ketasu[kuti]] == num)
                                 {
-                                    num4 = false;
+                                    suuzi_ok = false;
                                 }
-                                if (num4)
+                                if (suuzi_ok)
                                 {
                                     suuzi[num] = false;
                                 }
                             }
-                            while (!num4);
+                            while (!suuzi_ok);
 
-                            sakusei_suuzi[saikoronmannka, shousuu] = num;
+                            sakusei_suuzi[kuti, shousuu] = num;
                             suuzi[num] = false;
                         }
 
                         int gousei_mainasu = totyu_kotae;
-                        for (int shousuu = 1; shousuu <= ketasu[saikoronmannka]; shousuu ++)
+                        for (int shousuu = 1; shousuu <= ketasu[kuti]; shousuu ++)
                         {
-                            if (!genzan[saikoronmannka])
+                            if (!genzan[kuti])
                             {
-                                gousei_mainasu = gousei_mainasu + sakusei_suuzi[saikoronmannka, shousuu] * (int)Math.Pow(10, shousuu - 1);
+                                gousei_mainasu = gousei_mainasu + sakusei_suuzi[kuti, shousuu] * (int)Math.Pow(10, shousuu - 1);
                             }
-                            else if (genzan[saikoronmannka])
+                            else if (genzan[kuti])
                             {
-                                gousei_mainasu = gousei_mainasu - sakusei_suuzi[saikoronmannka, shousuu] * (int)Math.Pow(10, shousuu - 1);
+                                gousei_mainasu = gousei_mainasu - sakusei_suuzi[kuti, shousuu] * (int)Math.Pow(10, shousuu - 1);
                             }
                         }
                         // A row that would take the running total below zero is regenerated.
                         if (gousei_mainasu < 0)
                         {
-                            num2 = false;
+                            kuti_ok = false;
                         }
 
                         if (error >= 30)
@@ -1207,19 +1204,19 @@ namespace FlashAnzanKyogi
                             break;
                         }
                     }
-                    while (!num2);
+                    while (!kuti_ok);
 
                     if (check3)
                     {
-                        for (int shousuu = 1; shousuu <= ketasu[saikoronmannka]; shousuu ++)
+                        for (int shousuu = 1; shousuu <= ketasu[kuti]; shousuu ++)
                         {
-                            if (!genzan[saikoronmannka])
+                            if (!genzan[kuti])
                             {
-                                totyu_kotae = totyu_kotae + sakusei_suuzi[saikoronmannka, shousuu] * (int)Math.Pow(10, shousuu - 1);
+                                totyu_kotae = totyu_kotae + sakusei_suuzi[kuti, shousuu] * (int)Math.Pow(10, shousuu - 1);
                             }
-                            else if (genzan[saikoronmannka])
+                            else if (genzan[kuti])
                             {
-                                totyu_kotae = totyu_kotae - sakusei_suuzi[saikoronmannka, shousuu] * (int)Math.Pow(10, shousuu - 1);
+                                totyu_kotae = totyu_kotae - sakusei_suuzi[kuti, shousuu] * (int)Math.Pow(10, shousuu - 1);
                             }
                         }
                     }
@@ -1496,9 +1493,9 @@ namespace FlashAnzanKyogi
 
                 List<string> log_strings = new List<string>();
                 QuestionSetting settings = Instance.Settings;
-                Question Qad = QuestionManager.Instance.CurrentQuestion;
+                Question question = QuestionManager.Instance.CurrentQuestion;
                 string datetime = DateTime.Now.ToString();
-                if (Qad != null)
+                if (question != null)
                 {
                     // The header is written for every question in input format, but only before
                     // the first question otherwise.
@@ -1508,14 +1505,14 @@ namespace FlashAnzanKyogi
                         // DigitLabel must contain a space. The text after the first space is
                         // logged as the digit count.
                         log_strings.Add("桁数：" + settings.DigitLabel.Split(' ')[1]);
-                        log_strings.Add("口数：" + Qad.Numbers.Count);
+                        log_strings.Add("口数：" + question.Numbers.Count);
                         log_strings.Add(string.Format("出題時間：{0}秒", settings.TimeString));
                     }
 
-                    log_strings.Add(string.Format("{0}", Qad.Answer));
+                    log_strings.Add(string.Format("{0}", question.Answer));
                     // Writes the numbers one per line after the answer, followed by a blank
                     // separator line.
-                    log_strings.Add(string.Format("{0}", string.Join("\n", Qad.Numbers)));
+                    log_strings.Add(string.Format("{0}", string.Join("\n", question.Numbers)));
                     log_strings.Add("");
                 }
                 File.AppendAllLines(file_path, log_strings);
