@@ -135,7 +135,6 @@ namespace FlashAnzanKyogi
 
             //----------------------------------
             // 設定ファイル読み込み
-            var appinfo = new System.IO.FileInfo(System.Reflection.Assembly.GetEntryAssembly().Location);
             // ドキュメントのパスを取得
             string dir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 			dir += @"\フラッシュ暗算ソフト";

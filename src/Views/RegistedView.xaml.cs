@@ -148,7 +148,6 @@ namespace FlashAnzanKyogi.Views
             bool isSuccess = false;
             if (RegistedManager.Instance.isSelect)
             {
-                string level = RegistedManager.Instance.GetLevel();
                 // In edit mode the stored last-day value is passed back unchanged. A new
                 // registration passes an empty string instead.
                 string lastDay = RegistedManager.Instance.GetLastDay();

@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.IO;
-using System.Reflection;
 
 namespace FlashAnzanKyogi.Views
 {
@@ -20,7 +19,6 @@ namespace FlashAnzanKyogi.Views
             InitializeComponent();
             int tmpInt = 0;
 
-            FileInfo fi = new FileInfo(Assembly.GetEntryAssembly().Location);
             string filePath_test = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\フラッシュ暗算ソフト";
             // The folder is created up front so the later write never fails for a missing folder.
             if (!Directory.Exists(filePath_test))
