@@ -40,8 +40,8 @@ namespace FlashAnzanKyogi.Views
             // Navigation happens on a 10 ms tick after this handler has returned. The timer stops
             // itself, so it fires once.
             var timer = new System.Windows.Threading.DispatcherTimer();
-            int TIME2 = 10;
-            timer.Interval = new TimeSpan(0, 0, 0, 0, TIME2);
+            int TIMER_INTERVAL = 10;
+            timer.Interval = new TimeSpan(0, 0, 0, 0, TIMER_INTERVAL);
             timer.Tick += (_s2, _e2) =>
             {
                 timer.Stop();

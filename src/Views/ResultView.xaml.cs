@@ -93,15 +93,15 @@ namespace FlashAnzanKyogi.Views
             result_list.Columns[0].Width = 100;
             result_list.Columns[0].Header = "問題番号";
             result_list.Columns[0].CanUserSort = false;
-            result_list.Columns[0].HeaderStyle = (Style)headerStyle;
-            result_list.Columns[0].CellStyle = (Style)cellStyle;
+            result_list.Columns[0].HeaderStyle = headerStyle;
+            result_list.Columns[0].CellStyle = cellStyle;
             for (int i = 1; i <= 15; i++)
             {
                 result_list.Columns[i].Width = 55;
                 result_list.Columns[i].Header = i.ToString();
                 result_list.Columns[i].CanUserSort = false;
-                result_list.Columns[i].HeaderStyle = (Style)headerStyle;
-                result_list.Columns[i].CellStyle = (Style)cellStyle;
+                result_list.Columns[i].HeaderStyle = headerStyle;
+                result_list.Columns[i].CellStyle = cellStyle;
             }
             result_list.RowHeight = 25;
             result_list.CanUserResizeColumns = false;
@@ -147,9 +147,9 @@ namespace FlashAnzanKyogi.Views
                     cell2.Background = bgColor;
                     cell3.Background = bgColor;
 
-                    cell1.Foreground = (Brush)Brushes.Black;
-                    cell2.Foreground = (Brush)Brushes.Black;
-                    cell3.Foreground = (Brush)Brushes.Black;
+                    cell1.Foreground = Brushes.Black;
+                    cell2.Foreground = Brushes.Black;
+                    cell3.Foreground = Brushes.Black;
                 }
             };
             timer.Start();
@@ -223,8 +223,8 @@ namespace FlashAnzanKyogi.Views
 
                     DispatcherTimer timer = new DispatcherTimer();
                     // The old window is closed 500 ms after the select window first renders.
-                    int flashTime = 500;
-                    timer.Interval = new TimeSpan(0, 0, 0, 0, flashTime);
+                    int TIMER_INTERVAL = 500;
+                    timer.Interval = new TimeSpan(0, 0, 0, 0, TIMER_INTERVAL);
                     timer.Tick += (_s2, _e2) =>
                     {
                         timer.Stop();

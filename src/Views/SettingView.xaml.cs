@@ -17,15 +17,15 @@ namespace FlashAnzanKyogi.Views
         public SettingView()
         {
             InitializeComponent();
-            int tmpInt = 0;
+            int fontSize = 0;
 
-            string filePath_test = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\フラッシュ暗算ソフト";
+            string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\フラッシュ暗算ソフト";
             // The folder is created up front so the later write never fails for a missing folder.
-            if (!Directory.Exists(filePath_test))
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(filePath_test);
+                Directory.CreateDirectory(folderPath);
             }
-            filePath = filePath_test + "\\setting_test_personal.ini";
+            filePath = folderPath + "\\setting_test_personal.ini";
             
 
             if (File.Exists(filePath))
@@ -46,26 +46,26 @@ namespace FlashAnzanKyogi.Views
                     {
                         flag = true;
                         // Throws if the value after the colon is empty or not a whole number.
-                        tmpInt = int.Parse(values[1]);
+                        fontSize = int.Parse(values[1]);
                     }
                 }
 
                 //ファイルから文字サイズのデータが消えていた場合
                 //デフォルトの値を求める
                 if (!flag)
-                    tmpInt = FlashWindow.Instance.GetflashFontSize_test_personal();
+                    fontSize = FlashWindow.Instance.GetflashFontSize_test_personal();
 
                 fsr.Close();
             }
             else
             {
                 //デフォルトの値を求める
-                tmpInt = FlashWindow.Instance.GetflashFontSize_test_personal();
+                fontSize = FlashWindow.Instance.GetflashFontSize_test_personal();
             }
 
             // Set as text, so a saved size outside 300 to 600 still shows even though the list
             // lacks it.
-            Combo_FontSize_input_type.Text = tmpInt .ToString();
+            Combo_FontSize_input_type.Text = fontSize.ToString();
             
         }
 
