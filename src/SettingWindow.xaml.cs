@@ -79,7 +79,7 @@ namespace FlashAnzanKyogi
             if (setLevel != "")
             {
                 int outputFlag = 0;
-                for (int i = 0; i < 30; i++)
+                for (int i = 0; i < LEVEL_DATA.Length; i++)
                 {
                     if (setLevel == LEVEL_DATA[i])
                     {

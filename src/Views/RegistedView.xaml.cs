@@ -59,9 +59,7 @@ namespace FlashAnzanKyogi.Views
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
             combobox_level.Items.Clear();
-            // The bound 31 must equal levelList.Length. A shorter array throws
-            // IndexOutOfRangeException.
-            for (int i = 0; i < 31; i++)
+            for (int i = 0; i < levelList.Length; i++)
             {
                 combobox_level.Items.Add(levelList[i]);
             }
