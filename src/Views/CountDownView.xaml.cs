@@ -5,7 +5,7 @@ using System.Windows.Threading;
 namespace FlashAnzanKyogi.Views
 {
     /// <summary>
-    /// CountDown.xaml の相互作用ロジック
+    /// CountDownView.xaml の相互作用ロジック
     /// </summary>
     public partial class CountDownView : BaseView
     {

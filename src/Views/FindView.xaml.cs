@@ -62,7 +62,7 @@ namespace FlashAnzanKyogi.Views
                 return;
             }
 
-            /// 检索の結果
+            /// 検索の結果
             List<RegistedInfo> find_infos = RegistedManager.Instance.RegistedInfos.FindAll
                 (x => x.name.IndexOf(find_name1.Text) > -1);
 
@@ -124,13 +124,13 @@ namespace FlashAnzanKyogi.Views
                 findday = findday.Substring(1, 1);
             }
 
-            /// 检索的结果
+            /// 検索の結果
             List<RegistedInfo> find_infos = RegistedManager.Instance.RegistedInfos.FindAll
                 (x => x.year == findyear
                 && x.month == findmonth
                 && x.day == findday);
 
-            /// 该当なしの时の処理
+            /// 該当なしの時の処理
             if (find_infos.Count <= 0)
             {
                 MessageBox.Show("該当者なし", "検索結果");
