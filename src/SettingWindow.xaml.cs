@@ -458,28 +458,25 @@ namespace FlashAnzanKyogi
             // Created before the setting is built, which may matter to the FlashWindow.Instance
             // calls below.
             FlashWindow flashWindow = new FlashWindow();
-            QuestionSetting setting = null;
+            QuestionSetting setting = new QuestionSetting();
+            setting.level = Lvl;
+            setting.DigitType = Digit;
+            setting.DigitLabel = Lvl + " " + (int)Digit;
+            setting.Number = Num;
+            setting.Time = Tm;
+            // Since Cnt is always 15 from StartFunc, the FlashWindow.Instance fallback and the
+            // default of 10 are only used by a caller passing 0 or less.
+            if (0 < Cnt)
             {
-                setting = new QuestionSetting();
-                setting.level = Lvl;
-                setting.DigitType = Digit;
-                setting.DigitLabel = Lvl + " " + (int)Digit;
-                setting.Number = Num;
-                setting.Time = Tm;
-                // Since Cnt is always 15 from StartFunc, the FlashWindow.Instance fallback and the
-                // default of 10 are only used by a caller passing 0 or less.
-                if (0 < Cnt)
-                {
-                    setting.NumberOfQuestions = Cnt;
-                }
-                else if (FlashWindow.Instance.GetIsInput())
-                {
-                    setting.NumberOfQuestions = FlashWindow.Instance.GetQesCount();
-                }
-                else
-                {
-                    setting.NumberOfQuestions = 10;
-                }
+                setting.NumberOfQuestions = Cnt;
+            }
+            else if (FlashWindow.Instance.GetIsInput())
+            {
+                setting.NumberOfQuestions = FlashWindow.Instance.GetQesCount();
+            }
+            else
+            {
+                setting.NumberOfQuestions = 10;
             }
             QuestionManager.Instance.Settings = setting;
             // In serial question mode, the count and answers carry over between runs and are not
